@@ -34,7 +34,7 @@ namespace UnityEngine
         // Destroys every object and runs the builder registered for the name.
         public static void Load(string name)
         {
-            Objects().ForEach(o => o.destroyed = true);
+            roots.ForEach(root => root.Kill());
             roots.Clear();
             routines.Clear();
             started.Clear();

@@ -21,10 +21,11 @@ namespace UnityEngine
             clone.transform.position = position;
             foreach (var (from, to) in copies.Where(pair => pair.Key is Component && pair.Key is not Transform))
                 for (Type type = from.GetType(); type != typeof(Component); type = type.BaseType)
-                    foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+                                 .Where(f => !f.IsDefined(typeof(NonSerializedAttribute))))
                     {
                         object value = field.GetValue(from);
-                        if (!field.IsDefined(typeof(NonSerializedAttribute))) field.SetValue(to, value is Object o && copies.TryGetValue(o, out var copy) ? copy : value);
+                        field.SetValue(to, value is Object o && copies.TryGetValue(o, out var copy) ? copy : value);
                     }
             return clone;
         }
