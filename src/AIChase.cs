@@ -40,14 +40,11 @@ public class AIChase : MonoBehaviour
             animator.SetBool("isRunning", false);
             return;
         }
+        distance = Vector2.Distance(transform.position, player.transform.position); //to calculate distance between enemy and player
         Attack();
         // Started every physics step, but the coroutine only acts once because isDestroyed is set
         // before its first yield.
         StartCoroutine(WaitForDestroying());//to destroy the enemy
-
-        // Distance is computed after Attack, so Attack always reads the previous step's distance,
-        // which is zero on the very first step.
-        distance = Vector2.Distance(transform.position, player.transform.position); //to calculate distance between enemy and player
 
         // Flipping localScale.x mirrors the sprite and its child objects together.
         if ((player.transform.position - transform.position).x < 0)//to make the enemy face the player

@@ -43,7 +43,6 @@ public class Attack1 : MonoBehaviour
         {
             return;
         }
-        Attack();
         Move();
         // The camera tracks the player only on x; y and z stay fixed.
         Camera.main.transform.position = new Vector3(gameObject.transform.position.x, -0.2f, -10f);
@@ -54,6 +53,15 @@ public class Attack1 : MonoBehaviour
         // Safe to start every step, since DestroyPlayer acts only once because of its isDestroyed
         // guard.
         StartCoroutine(DestroyPlayer());
+    }
+
+    // Key-down holds for one frame only, so the keys are read in Update, which runs once a frame.
+    void Update()
+    {
+        if (!isDestroyed)
+        {
+            Attack();
+        }
     }
 
     void Attack()

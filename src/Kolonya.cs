@@ -28,7 +28,7 @@ public class Kolonya : MonoBehaviour
 
     private void OnTriggerEnter2D(Collider2D other) //for collidng with enemys
     {
-        if (other.CompareTag("Enemy"))
+        if (other.CompareTag("Enemy") && !isBeingDestroyed) // only the first enemy touched takes damage
         {
             AIChase ai = other.GetComponent<AIChase>();
             ai.health -= damage;

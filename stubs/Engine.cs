@@ -149,10 +149,11 @@ namespace UnityEngine
         static void Show(GameObject o, List<string> seen)
         {
             if (!o.activeSelf) return;
-            float x = o.transform.position.x, angle = o.transform.eulerAngles.z;
+            float x = o.transform.position.x;
+            int angle = ((int)Math.Round(o.transform.eulerAngles.z) % 360 + 360) % 360;
             foreach (Component c in o.components)
             {
-                if (c is Renderer renderer && renderer.enabled) seen.Add(Invariant($"{o.name}@{x:F2}") + (angle != 0 ? Invariant($" r={angle:F0}") : ""));
+                if (c is Renderer renderer && renderer.enabled) seen.Add(Invariant($"{o.name}@{x:F2}") + (angle != 0 ? $" r={angle}" : ""));
                 if (c is Canvas canvas && canvas.enabled) seen.Add(o.name);
                 if (c is Image image && o.GetComponentInParent<Canvas>().enabled) seen.Add(Invariant($"{o.name}={image.fillAmount:F2}"));
             }

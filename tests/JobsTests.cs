@@ -55,10 +55,10 @@ public class JobsTests
     public void FPunchesAndDKicksAnEnemyInReach()
     {
         AIChase enemy = Enemy(0.3f);
-        Engine.Play(1, KeyCode.F);
+        Engine.Play(2, KeyCode.F);
         Assert.Equal(50, enemy.health);
         Engine.Play(15);
-        Engine.Play(1, KeyCode.D);
+        Engine.Play(2, KeyCode.D);
         Assert.True(player.GetComponent<Animator>().GetBool("Kicking"));
         Assert.Equal(0, enemy.health);
         Assert.True(enemy.GetComponent<DisplayHealth>().effect.activeSelf);
@@ -68,7 +68,8 @@ public class JobsTests
     [Fact]
     public void MovementWaitsAQuarterSecondAfterAnAttack()
     {
-        Engine.Play(13, KeyCode.F, KeyCode.RightArrow);
+        Engine.Play(1, KeyCode.F);
+        Engine.Play(12, KeyCode.RightArrow);
         Assert.Equal(0, player.transform.position.x);
         Engine.Play(3, KeyCode.RightArrow);
         Assert.True(player.transform.position.x > 0);
@@ -196,10 +197,12 @@ public class JobsTests
     [Fact]
     public void AnEnemyHitBoxDoesNotHurtAnotherEnemy()
     {
-        AIChase hurt = Enemy(7), hitting = Enemy(7.3f);
+        AIChase left = Enemy(-0.3f), right = Enemy(0.2f);
         Engine.Play(5);
-        Assert.True(Attacking(hitting));
-        Assert.Equal(100, hurt.health);
+        Assert.True(Attacking(left) && Attacking(right));
+        Assert.Equal(0, attack1.health);
+        Assert.Equal(100, left.health);
+        Assert.Equal(100, right.health);
     }
 
     [Fact]
@@ -255,7 +258,7 @@ public class JobsTests
         AIChase enemy = Enemy(0.3f);
         Engine.Play(1, KeyCode.F);
         Engine.Play(1, KeyCode.S);
-        Engine.Play(1);
+        Engine.Play(2);
         Assert.Contains("Player@0.00 Canvas Health=0.50 Ammo=0.68", Engine.Screen());
         Assert.Contains("Enemy@0.30 Canvas Health=0.25", Engine.Screen());
         DisplayHealth display = enemy.GetComponent<DisplayHealth>();
