@@ -29,7 +29,7 @@ namespace UnityEngine
             public double due;
         }
 
-        public static double time => steps * 0.02;
+        public static double time => steps * (double)step;
 
         // Destroys every object and runs the builder registered for the name.
         public static void Load(string name)
