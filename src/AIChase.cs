@@ -14,7 +14,7 @@ public class AIChase : MonoBehaviour
     [SerializeField] internal static bool isPlayerDied = false; //to destroy the game when player is destroyed
     private GameObject player;//the enemy will follow the player
     internal float health = 100f;
-    [SerializeField] internal float damage = 50f; //damage received from player that enemy will lose
+    [SerializeField] internal float damage = 50f; //damage the enemy deals to the player
     [SerializeField] private float speed;//speed of the enemy
 
     private bool isDestroyed = false; //to stop the Update method after destroyment of enemy
