@@ -1,4 +1,4 @@
-// Each job and the rules it rests on, through the example's scene and the stand-in loop.
+// Each part of play and the rules it rests on, through the example's scene and the stand-in loop.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -6,13 +6,13 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-public class JobsTests
+public class GameplayTests
 {
     readonly GameObject player;
     readonly Attack1 attack1;
 
     // A fresh start of the game; the spawner waits unless a test turns it on.
-    public JobsTests()
+    public GameplayTests()
     {
         EnemySpawner.enemyNumber = 0;
         AIChase.isPlayerDied = false;
